@@ -1,0 +1,7 @@
+/*
+ * Callback that receives whether the Unity view is shown.
+ */
+namespace Facebook.Unity
+{
+    public delegate void HideUnityDelegate(bool isUnityShown);
+}

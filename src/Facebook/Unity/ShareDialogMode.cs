@@ -1,0 +1,16 @@
+/*
+ * Share dialog display modes, from automatic selection to feed.
+ */
+namespace Facebook.Unity
+{
+    /// <summary>
+    /// Share dialog modes.
+    /// </summary>
+    public enum ShareDialogMode
+    {
+        AUTOMATIC,
+        NATIVE,
+        WEB,
+        FEED
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using GameJolt.APIFramework;
+
+class GUIStateSaveMe : GUIStatePopup
+{
+	public override GjGuiStateType StateType() {
+		return GjGuiStateType.save_me_popup;
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Gesture direction: none, up or down.
+/// </summary>
+public enum GestureDirection
+{
+	None,
+	Up,
+	Down,
+}

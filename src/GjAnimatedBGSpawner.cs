@@ -1,0 +1,6 @@
+using UnityEngine;
+using GameJolt.APIFramework;
+
+public class GjAnimatedBGSpawner : GjSpawner 
+{
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Difficulty levels, plus All to cover every level.
+/// </summary>
+public enum GjDifficulty
+{
+	Easy,
+	Medium,
+	Hard,
+	All
+}

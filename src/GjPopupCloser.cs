@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GjPopupCloser : MonoBehaviour {
+
+	public void ClosePopup()
+    {
+        UIManager.Instance.GoBack();
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Rhythm action choices: none, jump or roll.
+/// </summary>
+public enum RythmAction
+{
+	None,
+	Jump,
+	Roll
+}

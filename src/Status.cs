@@ -1,0 +1,9 @@
+/// <summary>
+/// Lifecycle phases: entered, updated and exited.
+/// </summary>
+public enum Status
+{
+	eEntered,
+	eUpdated,
+	eExited
+}
