@@ -4,6 +4,7 @@
  */
 using UnityEngine;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 public static class GjAssert
 {    

@@ -499,7 +499,7 @@ public class GjPlayer : MonoBehaviour
 
     private void DoStumble()
     {
-        GjParallax.Instance.ScrollerScript.SetNewSpeed(Vector2.zero, GjParallaxScroller.SpeedInterpCurve.StumbleCurve, duration: 2.0f);
+        GjParallax.Instance.ScrollerScript.SetNewSpeed(Vector2.zero, GjParallaxScroller.SpeedInterpCurve.StumbleCurve, time: 2.0f);
         m_stumble = true;
         m_stumbleTimer = 0f;
     }

@@ -248,7 +248,7 @@ public class GjPlayerController : MonoBehaviour
     void OnFingerEvent(object source, FingerEventArgs args)
     {    
         // consume events only if using finger input mode
-        if(GestureEventsBroadcaster.Instance.inputMode != InputMode.Regular)
+        if(GestureEventsBroadcaster.Instance.inputMode != InputMode.Tap)
         {
             return;
         }
@@ -263,7 +263,7 @@ public class GjPlayerController : MonoBehaviour
             return;
         }
 
-        if(GjPlayer.tutorialShowing[(int)TutorialType.Pills])
+        if(GjPlayer.tutorialShowing[(int)TutorialType.aberration])
         {
             return;
         }

@@ -97,8 +97,6 @@ public class SceneData {
     public List<TileData> data = new List<TileData>();
 }
 
-public delegate bool SceneLoaderDelegate(string sceneName, bool resetSceneOffset);
-
 public class SceneSerializer : ScriptableObject {
     private static SceneSerializer s_instance = null;
     public static SceneSerializer Instance {

@@ -140,8 +140,8 @@ public class TutorialSpawner : MonoBehaviour
     
         GjDebug.Log("TutorialSpawner.OnFingerEvent!");
 
-        // Finger input only counts in button input mode and while the popup is showing.
-        if(GestureEventsBroadcaster.Instance.inputMode != InputMode.buttons)
+        // Finger input only counts in tap input mode and while the popup is showing.
+        if(GestureEventsBroadcaster.Instance.inputMode != InputMode.Tap)
             return;
 
         if(!m_enabled)
@@ -173,7 +173,7 @@ public class TutorialSpawner : MonoBehaviour
                 }    
             }
         }
-        // For the aberration tutorial, any finger event in button mode tries to close it, whether
+        // For the aberration tutorial, any finger event in tap mode tries to close it, whether
         // or not a button was hit.
         if(m_type == TutorialType.aberration)
         {
