@@ -28,7 +28,7 @@ public class GUIScreenPause : GUIScreenBase
     void OnRestartClick()
     {
         GjGameManager.Instance.DoReset();
-        OnResumeClick();
+        GetComponent<GUIScreenPauseMenu>().OnResumeClick();
     }
 
     void OnQuitClick()

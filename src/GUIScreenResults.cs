@@ -4,6 +4,7 @@ public class GUIScreenResults : GUIScreenBase
 {
     public void OnContinueClick()
     {
+        UIManager.Instance.SetState(GjGuiStateType.main_menu);
         Application.LoadLevel("MainMenu");
     }
 

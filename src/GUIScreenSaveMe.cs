@@ -52,7 +52,7 @@ public class GUIScreenSaveMe : GUIScreenBase
 			GjResumePrompter.Prompt(
 				() =>
 				{
-					GjGameManager.Instance.OnSaveMeClicked(true);
+					GjGameManager.Instance.OnSaveMeClicked(true, false);
 				});
 		}
 	}

@@ -280,7 +280,10 @@ public class GjGameManager : MonoBehaviour, IStateHandler
           GjParallax.Instance.ScrollerScript.MultiplyScrollSpeed(2.0f);
       }
 
-      SpawnIntroPrefab();
+      if (!SpawnIntroPrefab())
+      {
+          StartCoroutine(WaitAndStart(1.0f, OnPrefabAnimationFinished));
+      }
   }
 
   private IEnumerator WaitAndStart(float duration, System.Action onWaitComplete = null)
@@ -496,6 +499,11 @@ public class GjGameManager : MonoBehaviour, IStateHandler
       }
       else if (sParam.Updated)
       {
+          // A retry resets the players: the run starts again.
+          if (!playerCntrl.IsPlayerDead())
+          {
+              sParam.SetNextState((int)GjGameState.eStateStart);
+          }
 
       }
       else if (sParam.Exited)

@@ -138,6 +138,7 @@ public class GjLevelLoader
 			
 			// track the section length
 			GjGameManager.Instance.sectionLength = sectionLength;
+			GjGameProgressManager.CurrentLevel.length = sectionLength;
 
 			// let everything know that we've just switched scenes
 			GjParallax.Instance.OnNewSection();
