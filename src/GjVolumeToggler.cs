@@ -24,7 +24,7 @@ public class GjVolumeToggler : MonoBehaviour
             m_started = true;
 
             bool on = (volume > 0.2f);
-            GetComponent<UIToggle>().activeSprite.alpha = on ? 1 : 0;
+            GetComponent<UIToggle>().value = on;
         }
     }
 

@@ -16,6 +16,7 @@ static class TestGame
 
     public static void Launch(InputMode mode = InputMode.Tap, bool keepData = false, int seed = 1)
     {
+        Engine.Reset();
         if (!keepData || DataPath == null)
         {
             DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -38,6 +39,34 @@ static class TestGame
         GUIScreenMainMenu.hasJustBoughtHeadStart = false;
         Scenes.Start(mode);
         Commands.Wait(0.5f);
+    }
+
+    // A launch over a save file, as after earlier sessions.
+    public static void LaunchWithSave(GjSaveGame save, InputMode mode = InputMode.Tap)
+    {
+        Engine.Reset();
+        DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(DataPath);
+        using (FileStream file = File.Create(Path.Combine(DataPath, "save.fam")))
+        {
+            new System.Xml.Serialization.XmlSerializer(typeof(GjSaveGame)).Serialize(file, save);
+        }
+        Launch(mode, true);
+    }
+
+    public static GjSaveGame Veteran(int coins, int highScore = 0)
+    {
+        return new GjSaveGame { coins = coins, highScore = highScore, tutorialTypesCompleted = new[] { true, true, true } };
+    }
+
+    // Runs frames until the condition holds, at most the given seconds; returns whether it held.
+    public static bool WaitUntil(Func<bool> condition, float seconds = 10f)
+    {
+        for (int i = 0; i < seconds * 60 && !condition(); i++)
+        {
+            Engine.Step();
+        }
+        return condition();
     }
 
     public static string Run(string command)

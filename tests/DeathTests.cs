@@ -1,0 +1,221 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Analytics;
+using Xunit;
+
+public class DeathTests
+{
+    static GjPlayerController Players
+    {
+        get { return GjPlayerController.instance; }
+    }
+
+    // Taps to run, in god mode so that only the debug key kills, and runs for a while.
+    static void StartRun()
+    {
+        GjGameManager.GodMode = true;
+        TestGame.Run("click OnTapToRunClick");
+        Assert.True(TestGame.WaitUntil(() => GjGameManager.Instance != null && TestGame.State == GjGameManager.GjGameState.eStateRun));
+        Commands.Wait(1.5f);
+    }
+
+    // The debug key K kills the player; returns the game time of the death.
+    static float Die()
+    {
+        TestGame.Run("K");
+        return Time.time;
+    }
+
+    static void Resume()
+    {
+        Assert.True(TestGame.WaitUntil(() => TestGame.State == GjGameManager.GjGameState.eStateRun && !Players.IsPlayerDead()));
+    }
+
+    [Fact]
+    public void SaveMeOpensAfterADeathAndPillsContinueTheRunWithTheSpeedBomb()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(150));
+        StartRun();
+        float died = Die();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        Assert.InRange(Time.time - died, 1.7f, 1.8f);
+        Assert.Equal("10", TestGame.LabelText("Label_Cost"));
+
+        TestGame.Run("click OnContinueClick");
+        Assert.Equal(140, GjPlayer.levelCoins);
+        Assert.True(GjResumePrompter.isPrompting);
+        Assert.True(Players.IsPlayerDead());
+        Resume();
+        Assert.True(GjGameManager.Instance.powerUps.IsSet(PowerUpFlags.speed_bomb));
+        Assert.Equal(1, Players.saveMesUsed);
+        Assert.Equal(30, GjGameManager.Instance.saveMeCost);
+        Assert.Contains(Analytics.events, e => e.Key == "SaveMe" && !(bool)e.Value["ads"] && (int)e.Value["numSaveMeCurrency"] == 1);
+        TestGame.NoErrors();
+    }
+
+    [Fact]
+    public void SaveMeCostGrowsWithThePillsSaveMesUsedAndStaysAtTheLast()
+    {
+        TestGame.Launch();
+        StartRun();
+        int[] costs = { 10, 30, 100, 100, 100 };
+        for (int used = 0; used < costs.Length; used++)
+        {
+            Players.pillsSaveMesUsed = used;
+            Assert.Equal(costs[used], GjGameManager.Instance.saveMeCost);
+        }
+    }
+
+    [Fact]
+    public void TooFewPillsGreyTheContinueAndItsClickChangesNothing()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(5));
+        StartRun();
+        Die();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        GameObject button = TestGame.OpenMenu.transform.Find("Button_ContinuePills").gameObject;
+        Assert.False(button.GetComponent<UIButton>().enabled);
+        Assert.Equal(Color.grey.r, button.GetComponent<UISprite>().color.r);
+
+        TestGame.Run("click OnContinueClick");
+        Commands.Wait(4f);
+        Assert.Equal(5, GjPlayer.levelCoins);
+        Assert.Equal(GjGuiStateType.save_me_popup, TestGame.Menu);
+    }
+
+    [Fact]
+    public void UnfinishedTutorialsOfferAFreeRetryThatDoesNotCountTheSection()
+    {
+        TestGame.Launch();
+        StartRun();
+        TestGame.Run("Up");
+        Die();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        Assert.True(TestGame.OpenMenu.transform.Find("Button_Retry").gameObject.activeSelf);
+        Assert.False(TestGame.OpenMenu.transform.Find("Button_ContinuePills").gameObject.activeSelf);
+        Assert.False(GjPlayer.CanProgressToNexSection);
+
+        TestGame.Run("click OnRetryClick");
+        Resume();
+        Assert.Equal(0, Players.saveMesUsed);
+        Assert.Equal(1, GjGameProgressManager.CurrentLevel.AdvanceSection().sectionID);
+    }
+
+    [Fact]
+    public void AFinishedAdContinuesWithoutPills()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0));
+        StartRun();
+        Die();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        TestGame.Run("click OnContinueAdsClick");
+        Resume();
+        Assert.Equal(0, GjPlayer.levelCoins);
+        Assert.Equal(1, Players.saveMesUsed);
+        Assert.Equal(0, Players.pillsSaveMesUsed);
+    }
+
+    [Fact]
+    public void QuitOrTheLastLifeGoesToGameOverUnlessRetriesAreInfinite()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(100));
+        StartRun();
+        Die();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        TestGame.Run("click OnQuitClick");
+        Assert.Equal(GjGuiStateType.deathResults_menu, TestGame.Menu);
+        Assert.Equal(GjGameManager.GjGameState.eStateGameOver, TestGame.State);
+
+        TestGame.LaunchWithSave(TestGame.Veteran(100));
+        StartRun();
+        Players.saveMesUsed = GjGameManager.Instance.maxSaveMesPerSession;
+        Die();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.deathResults_menu));
+
+        TestGame.LaunchWithSave(TestGame.Veteran(100));
+        StartRun();
+        GjGameManager.InfiniteRetries = true;
+        Players.saveMesUsed = GjGameManager.Instance.maxSaveMesPerSession;
+        Die();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+    }
+
+    [Fact]
+    public void DeathResultsShowTheRunAndRetryStartsARunThatCatchesDeathsAgain()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0, 30));
+        StartRun();
+        GjPlayer.levelScore = 21;
+        Players.saveMesUsed = GjGameManager.Instance.maxSaveMesPerSession;
+        Die();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.deathResults_menu));
+        Assert.Equal("21", TestGame.OpenMenu.transform.Find("Label_Score").GetComponent<UILabel>().text);
+        Assert.Equal("GREAT RUN!", TestGame.LabelText("Label_Quip"));
+        Assert.True(TestGame.OpenMenu.transform.Find("Tab_NotLoggedIn").gameObject.activeSelf);
+        Assert.Contains(Analytics.events, e => e.Key == "Results" && (int)e.Value["score"] == 21);
+
+        int runs = GjAnalytics.totalRuns;
+        TestGame.Run("click OnRetryClick");
+        Resume();
+        Assert.Equal(GjGuiStateType.ingame, TestGame.Menu);
+        Assert.Equal(runs + 1, GjAnalytics.totalRuns);
+        Assert.Equal(0, Players.saveMesUsed);
+        Die();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+
+        TestGame.Run("click OnQuitClick");
+        TestGame.Run("click OnQuitClick");
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.main_menu && GjGameManager.Instance == null));
+        TestGame.NoErrors();
+    }
+
+    [Fact]
+    public void PauseStopsTimeShowsTheDistanceAndResumesAfterTheCountdown()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0));
+        StartRun();
+        Commands.Wait(1f);
+        TestGame.Run("click OnPauseButtonClick");
+        Assert.Equal(GjGuiStateType.pause_menu, TestGame.Menu);
+        Assert.Equal(0f, Time.timeScale);
+        GjLevel level = GjGameProgressManager.CurrentLevel;
+        float run = Players.playerWhite.transform.position.x - level.currentSectionStartMarker.transform.position.x;
+        string[] shown = TestGame.LabelText("Label_Distance").Split(" / ");
+        Assert.InRange(int.Parse(shown[0]), run - 30f, run);
+        Assert.Equal((int)level.length, int.Parse(shown[1]));
+        Assert.True(level.length > level.currentSectionEndMarker.transform.position.x - level.currentSectionStartMarker.transform.position.x);
+
+        TestGame.Run("click OnResumeClick");
+        Commands.Wait(2f);
+        Assert.Equal(0f, Time.timeScale);
+        Commands.Wait(1.5f);
+        Assert.Equal(GjGameManager.Instance.gameTimeScale, Time.timeScale);
+        Assert.False(GjGameManager.Instance.isPaused);
+
+        TestGame.Run("click OnPauseButtonClick");
+        TestGame.Run("click OnRestartClick");
+        Assert.True(TestGame.WaitUntil(() => !GjGameManager.Instance.isPaused));
+        Assert.Equal(GjGameManager.Instance.gameTimeScale, Time.timeScale);
+
+        TestGame.Run("click OnPauseButtonClick");
+        TestGame.Run("click OnQuitClick");
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.main_menu && GjGameManager.Instance == null));
+        TestGame.NoErrors();
+    }
+
+    [Fact]
+    public void TheWhitePlayerReachingTheLevelEndOpensTheResultsAndContinueReturnsToTheMenu()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0));
+        GjGameProgressManager.CurrentLevel.SetCurrentSection(GjGameProgressManager.CurrentLevel.NumberOfSections);
+        GjGameManager.GodMode = true;
+        StartRun();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.levelResults_menu, 20f));
+        Assert.False(GjParallax.Instance.ShouldScroll);
+        Assert.NotNull(Object.FindObjectOfType<GjEndLevel>());
+
+        TestGame.Run("click OnContinueClick");
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.main_menu && GjGameManager.Instance == null));
+        TestGame.NoErrors();
+    }
+}
