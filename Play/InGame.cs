@@ -13,6 +13,11 @@ public class PlayerMotion : StateMachineBehaviour
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        // Run follows a jump or duck that is still playing, as the clip's exit would.
+        if (stateInfo.name == "Run" && m_timer > 0f)
+        {
+            return;
+        }
         m_state = stateInfo.name;
         m_timer = 0.6f;
     }

@@ -29,6 +29,7 @@ public class FacebookLoader : MonoBehaviour {
         if (FB.IsInitialized) {
             // Signal an app activation App Event
             FB.ActivateApp();
+            m_haveActivated = true;
             GjDebug.Log("Successfully initialized the Facebook SDK");
             GjAnalytics.OnAppStart();
         } else {

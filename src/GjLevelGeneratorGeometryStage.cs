@@ -183,15 +183,12 @@ public class GjLevelGeneratorGeometryStage
         }
 
         int collectablesNumber = Mathf.Min(normalEmptySlots, Mathf.CeilToInt(normalEmptySlots * collectableDensity));
-        if (collectablesNumber > 0)
+        // we use a common while loop here instead of a loop with decrement
+        // so this while loop "does"  emptySlots - collectablesNumber runns
+        while(emptySlotPositions.Count > collectablesNumber)
         {
-            // we use a common while loop here instead of a loop with decrement
-            // so this while loop "does"  emptySlots - collectablesNumber runns
-            while(emptySlotPositions.Count > collectablesNumber)
-            {
-                int index = UnityEngine.Random.Range(0, emptySlotPositions.Count);
-                emptySlotPositions.Remove(emptySlotPositions[index]);
-            }
+            int index = UnityEngine.Random.Range(0, emptySlotPositions.Count);
+            emptySlotPositions.Remove(emptySlotPositions[index]);
         }
             
         for (int i = 0; i < actionsChars.Length; ++i)

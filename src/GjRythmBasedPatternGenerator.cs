@@ -84,6 +84,11 @@ public class GjRythmBasedPatternGenerator
             rythmPattern = RandReplaceStr(rythmPattern, "__", "_");
         }
 
+        // a pattern that still overflows the action slots is cut at the last slot
+        if (rythmPattern.Length > actionSlots)
+        {
+            rythmPattern = rythmPattern.Substring(0, actionSlots);
+        }
 
         return rythmPattern;
     }
