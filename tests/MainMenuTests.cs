@@ -8,8 +8,7 @@ using Xunit;
 public class MainMenuTests
 {
     // Launches over a fresh data folder holding a save.fam with the given GjSaveGame fields
-    // (null: no save file). The first launch ends the previous test's game, whose run would
-    // save over the file as it ends.
+    // (null: no save file), or the raw text given.
     static void LaunchWithSave(string fields, string raw = null)
     {
         TestGame.Launch();

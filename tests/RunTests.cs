@@ -9,26 +9,23 @@ using Obj = UnityEngine.Object;
 public class RunTests
 {
     // Taps to run in god mode, from a save with every tutorial completed unless asked otherwise.
-    // The first launch ends the last test's run, whose save on teardown would overwrite the file.
     static void Start(InputMode mode = InputMode.Tap, bool tutorialsDone = true)
     {
-        TestGame.Launch();
         if (tutorialsDone)
         {
-            string done = string.Concat(Enumerable.Repeat("<boolean>true</boolean>", 3));
-            File.WriteAllText(GjGameProgressManager.GetSavePath(), "<GjSaveGame><tutorialTypesCompleted>" + done + "</tutorialTypesCompleted></GjSaveGame>");
+            TestGame.LaunchWithSave(TestGame.Veteran(0), mode);
         }
-        TestGame.Launch(mode, keepData: true);
+        else
+        {
+            TestGame.Launch(mode);
+        }
         GjGameManager.GodMode = true;
         TestGame.Run("click OnTapToRunClick");
     }
 
     static void WaitFor(Func<bool> done)
     {
-        for (int i = 0; !done(); i++, Commands.Wait(0.1f))
-        {
-            Assert.True(i < 400, "timed out");
-        }
+        Assert.True(TestGame.WaitUntil(done, 40f), "timed out");
     }
 
     static int Section => GjGameProgressManager.CurrentLevel.CurrentSectionNumber;
@@ -164,6 +161,7 @@ public class RunTests
         Commands.Wait(1.1f);
         Assert.False(coin.isPlaying);
         WaitFor(() => Obj.FindObjectOfType<HologramFx>() != null);
+        Commands.Wait(0.1f);
         Material hologram = Obj.FindObjectOfType<HologramFx>().GetComponent<Renderer>().material;
         Assert.Equal("Custom/hologramShader", hologram.shader.name);
         Assert.True(Enumerable.Range(0, 60).Select(i => { Commands.Wait(0.05f); return hologram.GetFloat("_Alpha"); }).Distinct().Count() > 2);
