@@ -26,6 +26,12 @@ public class DeathTests
         return Time.time;
     }
 
+    static void BackInTheMainMenu()
+    {
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.main_menu && GjGameManager.Instance == null));
+        TestGame.NoErrors();
+    }
+
     static void Resume()
     {
         Assert.True(TestGame.WaitUntil(() => TestGame.State == GjGameManager.GjGameState.eStateRun && !Players.IsPlayerDead()));
@@ -165,8 +171,7 @@ public class DeathTests
 
         TestGame.Run("click OnQuitClick");
         TestGame.Run("click OnQuitClick");
-        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.main_menu && GjGameManager.Instance == null));
-        TestGame.NoErrors();
+        BackInTheMainMenu();
     }
 
     [Fact]
@@ -199,8 +204,7 @@ public class DeathTests
 
         TestGame.Run("click OnPauseButtonClick");
         TestGame.Run("click OnQuitClick");
-        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.main_menu && GjGameManager.Instance == null));
-        TestGame.NoErrors();
+        BackInTheMainMenu();
     }
 
     [Fact]
@@ -208,14 +212,12 @@ public class DeathTests
     {
         TestGame.LaunchWithSave(TestGame.Veteran(0));
         GjGameProgressManager.CurrentLevel.SetCurrentSection(GjGameProgressManager.CurrentLevel.NumberOfSections);
-        GjGameManager.GodMode = true;
         StartRun();
         Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.levelResults_menu, 20f));
         Assert.False(GjParallax.Instance.ShouldScroll);
         Assert.NotNull(Object.FindObjectOfType<GjEndLevel>());
 
         TestGame.Run("click OnContinueClick");
-        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.main_menu && GjGameManager.Instance == null));
-        TestGame.NoErrors();
+        BackInTheMainMenu();
     }
 }
