@@ -64,7 +64,6 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) { m_parameters[name] = value; }
-        public bool GetBool(string name) { object v; return m_parameters.TryGetValue(name, out v) && (bool)v; }
         public void SetInteger(string name, int value) { m_parameters[name] = value; }
         public void SetFloat(string name, float value) { m_parameters[name] = value; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_state; }

@@ -555,16 +555,6 @@ namespace UnityEngine
             s_invokes.Add(new KeyValuePair<MonoBehaviour, KeyValuePair<string, float>>(owner, new KeyValuePair<string, float>(name, Time.time + delay)));
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string name)
-        {
-            s_invokes.RemoveAll(i => i.Key == (object)owner && (name == null || i.Value.Key == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return s_invokes.Exists(i => i.Key == (object)owner && i.Value.Key == name);
-        }
-
         internal static void LoadLevel(string name)
         {
             s_pendingLevel = name;

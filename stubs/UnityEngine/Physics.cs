@@ -12,11 +12,6 @@ namespace UnityEngine
         {
             return new Bounds(transform.position, Vector3.zero);
         }
-
-        public Bounds bounds
-        {
-            get { return WorldBounds(); }
-        }
     }
 
     public class BoxCollider : Collider

@@ -160,25 +160,20 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float pitch = 1f;
-        public float volume = 1f;
-        public bool loop;
         public bool isPlaying { get; private set; }
-        public readonly List<AudioClip> oneShots = new List<AudioClip>();
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { oneShots.Add(clip); }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
     }
 
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public int playCount;
 
         public void Play(bool withChildren = true)
         {
             isPlaying = true;
-            playCount++;
             ForChildren(withChildren, p => p.Play(false));
         }
 
@@ -209,17 +204,10 @@ namespace UnityEngine
 
     public class WWW
     {
-        public readonly string url;
         public readonly Texture2D texture = new Texture2D(1, 1);
 
         public WWW(string url)
         {
-            this.url = url;
-        }
-
-        public bool isDone
-        {
-            get { return true; }
         }
     }
 }

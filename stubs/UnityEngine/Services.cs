@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float fixedDeltaTime { get { return Engine.FixedStep; } }
         public static int frameCount { get; private set; }
@@ -36,14 +35,13 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * s_timeScale;
             time += deltaTime;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
 
         internal static void Reset()
         {
             s_timeScale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            deltaTime = unscaledDeltaTime = time = 0f;
         }
     }
 
@@ -146,12 +144,10 @@ namespace UnityEngine
             return Read().TryGetValue(key, out value) ? value : null;
         }
 
-        public static bool HasKey(string key) { return Get(key) != null; }
         public static void SetInt(string key, int value) { Write(key, value.ToString()); }
         public static int GetInt(string key, int defaultValue = 0) { string v = Get(key); return v != null ? int.Parse(v) : defaultValue; }
         public static void SetFloat(string key, float value) { Write(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
         public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key); return v != null ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
-        public static void Save() { }
     }
 
     public class TextAsset : Object

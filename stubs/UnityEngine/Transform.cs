@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> m_children = new List<Transform>();
@@ -121,11 +119,6 @@ namespace UnityEngine
         public void Translate(Vector3 translation, Transform relativeTo)
         {
             position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
         }
 
         public int childCount
