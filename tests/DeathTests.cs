@@ -26,6 +26,12 @@ public class DeathTests
         return Time.time;
     }
 
+    static void DieToTheSaveMe()
+    {
+        Die();
+        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+    }
+
     static void BackInTheMainMenu()
     {
         Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.main_menu && GjGameManager.Instance == null));
@@ -77,8 +83,7 @@ public class DeathTests
     {
         TestGame.LaunchWithSave(TestGame.Veteran(5));
         StartRun();
-        Die();
-        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        DieToTheSaveMe();
         GameObject button = TestGame.OpenMenu.transform.Find("Button_ContinuePills").gameObject;
         Assert.False(button.GetComponent<UIButton>().enabled);
         Assert.Equal(Color.grey.r, button.GetComponent<UISprite>().color.r);
@@ -95,8 +100,7 @@ public class DeathTests
         TestGame.Launch();
         StartRun();
         TestGame.Run("Up");
-        Die();
-        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        DieToTheSaveMe();
         Assert.True(TestGame.OpenMenu.transform.Find("Button_Retry").gameObject.activeSelf);
         Assert.False(TestGame.OpenMenu.transform.Find("Button_ContinuePills").gameObject.activeSelf);
         Assert.False(GjPlayer.CanProgressToNexSection);
@@ -112,8 +116,7 @@ public class DeathTests
     {
         TestGame.LaunchWithSave(TestGame.Veteran(0));
         StartRun();
-        Die();
-        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        DieToTheSaveMe();
         TestGame.Run("click OnContinueAdsClick");
         Resume();
         Assert.Equal(0, GjPlayer.levelCoins);
@@ -126,8 +129,7 @@ public class DeathTests
     {
         TestGame.LaunchWithSave(TestGame.Veteran(100));
         StartRun();
-        Die();
-        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        DieToTheSaveMe();
         TestGame.Run("click OnQuitClick");
         Assert.Equal(GjGuiStateType.deathResults_menu, TestGame.Menu);
         Assert.Equal(GjGameManager.GjGameState.eStateGameOver, TestGame.State);
@@ -142,8 +144,7 @@ public class DeathTests
         StartRun();
         GjGameManager.InfiniteRetries = true;
         Players.saveMesUsed = GjGameManager.Instance.maxSaveMesPerSession;
-        Die();
-        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        DieToTheSaveMe();
     }
 
     [Fact]
@@ -166,8 +167,7 @@ public class DeathTests
         Assert.Equal(GjGuiStateType.ingame, TestGame.Menu);
         Assert.Equal(runs + 1, GjAnalytics.totalRuns);
         Assert.Equal(0, Players.saveMesUsed);
-        Die();
-        Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
+        DieToTheSaveMe();
 
         TestGame.Run("click OnQuitClick");
         TestGame.Run("click OnQuitClick");
