@@ -131,7 +131,7 @@ public static partial class Scenes
         GUIScreenDeathResults screen = menu.AddComponent<GUIScreenDeathResults>();
         Set(screen, "m_friendTab", FriendTab(menu, "Tab_Friend").GetComponent<GjFriendConfigurer>());
         GameObject notLoggedIn = Popup("Tab_NotLoggedIn", "Label_LogIn", "LOG IN TO COMPARE WITH FRIENDS", menu);
-        Button(notLoggedIn, "Button_Facebook", "FACEBOOK").AddComponent<FacebookLoginer>();
+        Button(notLoggedIn, "Button_Facebook", "FACEBOOK").AddComponent<FacebookLoginButton>();
         Set(screen, "m_notLoggedInTab", notLoggedIn);
         GameObject update = Button(menu, "Tab_UpdateFriendScores", "UPDATE FRIEND SCORES");
         update.AddComponent<FacebookLoginButton>();
@@ -189,7 +189,8 @@ public static partial class Scenes
         GameObject grid = Obj("Grid", menu);
         grid.AddComponent<UIGrid>();
         Set(grid.AddComponent<FriendPopulator>(), "m_friendTabPrefab", FriendTab(null, "FriendTab"));
-        return Closer(menu);
+        Set(Button(menu, "Button_Close", "CLOSE").AddComponent<GjStateChanger>(), "m_stateType", GjGuiStateType.main_menu);
+        return menu;
     }
 
     static GameObject DebugMenu()

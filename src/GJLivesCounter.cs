@@ -33,7 +33,7 @@ public class GjLivesCounter : MonoBehaviour
 
     private void UpdateGraphics()
     {
-        int diff  = GjGameManager.Instance.maxSaveMesPerSession - GjPlayerController.instance.saveMesUsed;
+        int diff  = Mathf.Max(0, GjGameManager.Instance.maxSaveMesPerSession - GjPlayerController.instance.saveMesUsed);
         for(int i = diff; i < m_healthSymbolInstances.Length; ++i) m_healthSymbolInstances[i].SetActive(false);
     }
 }

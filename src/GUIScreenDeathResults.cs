@@ -124,7 +124,7 @@ public class GUIScreenDeathResults : GUIScreenBase
 
         GjAnalytics.OnRestart();
 
-        UIManager.Instance.GoBack();
+        UIManager.Instance.SetState(GjGuiStateType.ingame);
     }
 
 

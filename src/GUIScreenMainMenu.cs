@@ -102,6 +102,7 @@ public class GUIScreenMainMenu : GUIScreenBase
     {
 		bool shouldShowHeadStartButton = !GjGameProgressManager.HasHeadStart();
 		mButtonHeadStartGO.SetActive(shouldShowHeadStartButton && GjGameProgressManager.GetHeadStartSection() > 0);
+		mGotHeadStartSpriteAnim.SetActive(!shouldShowHeadStartButton);
 
         mSoftCurrencyCounter.SetValue(GjGameProgressManager.saveGame.coins);
 

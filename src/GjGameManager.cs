@@ -453,7 +453,7 @@ public class GjGameManager : MonoBehaviour, IStateHandler
       float percent = m_obstaclesLayer.SectionScrolledMeters / sectionLength;
       gameTimeScale = Mathf.Lerp(currentTimeScale, nextTimeScale, percent);
 
-      GjTime.timeScale = gameTimeScale;
+      GjTime.timeScale = powerUps.IsSet(PowerUpFlags.time_slow) ? powerUps.slowTimeScale : gameTimeScale;
   }
 
   void HandleSaveMe(StateParameter sParam)

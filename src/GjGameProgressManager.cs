@@ -325,6 +325,7 @@ public static class GjGameProgressManager
         CurrentLevel.SetCurrentSection(1);
 
         GjPlayer.ResetProgress();
+        saveGame.headStart = false;
 
         SaveProgress();
         LoadProgress();

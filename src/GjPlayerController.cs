@@ -129,6 +129,10 @@ public class GjPlayerController : MonoBehaviour
             playerWhite.m_AudioSource.pitch = 1.0f;
             playerWhite.m_AudioSource.PlayOneShot (playerWhite.growUpClip, 0.5f);
         }
+        if (PowerUps.IsSet (flags, PowerUpFlags.flip_world))
+        {
+            GjGameManager.Instance.FlipWorld (true);
+        }
     }
 
     public void OnPowerUpDone(PowerUpFlags flags)

@@ -175,6 +175,57 @@ public class DeathTests
     }
 
     [Fact]
+    public void RetryAfterQuittingTheSaveMeReturnsToTheRunAndTheNextDeathOpensTheSaveMe()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0));
+        StartRun();
+        DieToTheSaveMe();
+        TestGame.Run("click OnQuitClick");
+        Assert.Equal(GjGuiStateType.deathResults_menu, TestGame.Menu);
+        TestGame.Run("click OnRetryClick");
+        Resume();
+        Assert.Equal(GjGuiStateType.ingame, TestGame.Menu);
+        Commands.Wait(3f);
+        Assert.False(Players.IsPlayerDead());
+        DieToTheSaveMe();
+        TestGame.NoErrors();
+    }
+
+    [Fact]
+    public void WithInfiniteRetriesTheLivesStayHiddenPastTheLastSaveMe()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0));
+        StartRun();
+        GjGameManager.InfiniteRetries = true;
+        Players.saveMesUsed = GjGameManager.Instance.maxSaveMesPerSession + 1;
+        DieToTheSaveMe();
+        Transform lives = TestGame.OpenMenu.GetComponentInChildren<GjLivesCounter>().transform;
+        Assert.Equal(GjGameManager.Instance.maxSaveMesPerSession, lives.childCount);
+        Assert.All(Enumerable.Range(0, lives.childCount), i => Assert.False(lives.GetChild(i).gameObject.activeSelf));
+        TestGame.NoErrors();
+    }
+
+    [Fact]
+    public void RestartInALaterSectionRewindsToThatSectionsStart()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0));
+        StartRun();
+        GjLevel level = GjGameProgressManager.CurrentLevel;
+        Assert.True(TestGame.WaitUntil(() => level.CurrentSectionNumber == 3, 40f));
+        Commands.Wait(3f);
+        TestGame.Run("click OnPauseButtonClick");
+        TestGame.Run("click OnRestartClick");
+        Assert.True(TestGame.WaitUntil(() => !GjGameManager.Instance.isPaused));
+        float x = Players.playerWhite.transform.position.x;
+        Assert.Contains(Object.FindObjectsOfType<GjObstacle>(), o => o.transform.position.x > x);
+        TestGame.Run("click OnPauseButtonClick");
+        Assert.InRange(int.Parse(TestGame.LabelText("Label_Distance").Split(" / ")[0]), 0, 100);
+        TestGame.Run("click OnResumeClick");
+        Assert.True(TestGame.WaitUntil(() => level.CurrentSectionNumber == 4, 20f));
+        TestGame.NoErrors();
+    }
+
+    [Fact]
     public void PauseStopsTimeShowsTheDistanceAndResumesAfterTheCountdown()
     {
         TestGame.LaunchWithSave(TestGame.Veteran(0));

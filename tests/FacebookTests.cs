@@ -64,6 +64,32 @@ public class FacebookTests
     }
 
     [Fact]
+    public void AfterALoginTheLeaderboardClosesToTheMainMenuAndTheDeathResultsLogInInPlace()
+    {
+        TestGame.Launch();
+        TestGame.Run("click Login Button_Facebook");
+        TestGame.Run("click OnLoginClickShowLeaderboardAfter");
+        Commands.Wait(0.2f);
+        Assert.Equal(GjGuiStateType.leaderboard_popup, TestGame.Menu);
+        TestGame.Run("click OnStateChange Button_Close");
+        Assert.Equal(GjGuiStateType.main_menu, TestGame.Menu);
+        TestGame.StartRun();
+        Assert.Equal(GjGameManager.GjGameState.eStateRun, TestGame.State);
+
+        TestGame.LaunchWithSave(TestGame.Veteran(0, 20));
+        TestGame.StartRun();
+        DieAndQuit();
+        TestGame.Run("click OnLoginClick Button_Facebook");
+        Commands.Wait(0.2f);
+        Assert.Equal(GjGuiStateType.deathResults_menu, TestGame.Menu);
+        Assert.Equal(new[] { "Ben Ortiz", "35", "2" }, Tab(Child("Tab_Friend")));
+        TestGame.Run("click OnRetryClick");
+        Assert.True(TestGame.WaitUntil(() => TestGame.State == GjGameManager.GjGameState.eStateRun));
+        Assert.Equal(GjGuiStateType.ingame, TestGame.Menu);
+        TestGame.NoErrors();
+    }
+
+    [Fact]
     public void LoggedInTheButtonRefetchesTheScoresWithPicturesAndAHigherOwnScoreIsKept()
     {
         TestGame.LaunchWithSave(TestGame.Veteran(0, 50));

@@ -63,6 +63,20 @@ public class GenerationTests
     }
 
     [Fact]
+    public void TheOnlyDucksSectionNeverHoldsAnObstacleThatNeedsAJump()
+    {
+        TestGame.Launch();
+        GjGameProgressManager.CurrentLevel.SetCurrentSection(4);
+        GjLevelData section = GjGameProgressManager.CurrentLevel.GetCurrentSection();
+        Assert.Equal(GjGeomGenerationGrammar.OnlyDucksGrammar, section.geomGenGrammar);
+        var stage = new GjLevelGeneratorGeometryStage(JsonUtility.FromJson<GjLevelGeometryDB>(Data("GeometryDB")));
+        float width = 0f;
+        var spawners = Enumerable.Range(0, 100).SelectMany(i => stage.GenerateObstacles(section.tileSet, "--_--_-", section.difficulty, 0f, ref width,
+            0f, 0f, section.compoundObstacleSpawnChance, section.allowedObstacleTypes, 300f));
+        Assert.Equal(new[] { "SP_Roll" }, spawners.OfType<GjObstacleSpawner>().Select(s => s.name).Distinct());
+    }
+
+    [Fact]
     public void PowerUpsExpireAfterTheirSectionCountFromTheirLastPickUp()
     {
         var powerUps = new PowerUps();

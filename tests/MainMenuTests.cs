@@ -234,6 +234,22 @@ public class MainMenuTests
     }
 
     [Fact]
+    public void ResetProgressClearsABoughtHeadStartSoTheNextRunIsAFirstRun()
+    {
+        LaunchWithSave("<highScore>45</highScore><coins>2000</coins>" + AllTutorials);
+        TestGame.Run("click OnBuyHeadStartClick");
+        TestGame.Run("click OnStateChange Button_Debug");
+        TestGame.Run("click ResetProgress");
+        TestGame.Run("click ClosePopup");
+        Assert.False(Shown("Sprite_GotHeadStart"));
+        Assert.False(SavedFile().headStart);
+        TestGame.Run("click OnTapToRunClick");
+        Assert.True(TestGame.WaitUntil(() => GjPlayer.tutorialShowing[0]));
+        Assert.Equal(1, GjGameProgressManager.CurrentLevel.CurrentSectionNumber);
+        TestGame.NoErrors();
+    }
+
+    [Fact]
     public void TheVolumeToggleKeepsItsSettingAcrossLaunches()
     {
         TestGame.Launch();

@@ -121,6 +121,37 @@ public class RunTests
     }
 
     [Fact]
+    public void SlowTimeHoldsUntilThePowerUpExpires()
+    {
+        Start();
+        Commands.Wait(4f);
+        TestGame.Run("S");
+        Assert.Equal(PowerUps.slowTimeScale, Time.timeScale);
+        WaitFor(() => Section == 2);
+        Commands.Wait(1f);
+        Assert.Equal(PowerUps.slowTimeScale, Time.timeScale);
+        WaitFor(() => !PowerUps.IsSet(PowerUpFlags.time_slow));
+        Commands.Wait(0.1f);
+        Assert.Equal(GjGameManager.Instance.gameTimeScale, Time.timeScale);
+    }
+
+    [Fact]
+    public void APickedUpFlipWorldFlipsTheCameras()
+    {
+        Start();
+        Commands.Wait(4f);
+        GjGameManager g = GjGameManager.Instance;
+        Camera[] cameras = { g.mainCamera, g.bgCamera, g.fgCamera };
+        Assert.All(cameras, c => Assert.True(c.transform.up.y > 0.99f));
+        GameObject powerUp = (GameObject)Obj.Instantiate(Resources.Load("PowerUps/PowerUp_flip_world"));
+        powerUp.transform.parent = Parallax.ObstaclesRoot;
+        powerUp.transform.position = new Vector3(X(Players[0]) + 150f, 0f, 0f);
+        WaitFor(() => PowerUps.IsSet(PowerUpFlags.flip_world));
+        Assert.True(TestGame.WaitUntil(() => cameras.All(c => c.transform.up.y < -0.99f), 2f));
+        TestGame.NoErrors();
+    }
+
+    [Fact]
     public void TutorialsPauseUntilTheirInputAfterHalfASecondAndCompleteAtTheSectionEnd()
     {
         Start(tutorialsDone: false);
