@@ -89,16 +89,23 @@ public class GjLevelGenerator : MonoBehaviour
         sectionComplete.transform.position = pos;
         sectionComplete.transform.parent = m_obstaclesLayer.transform;
 
-        // mark where the section starts and ends, for the distance shown on pause
-        m_levelStart.position = new Vector3(firstXSpawnPosition, m_levelStart.position.y, m_levelStart.position.z);
-        m_levelStart.parent = m_obstaclesLayer.transform;
-        GjGameProgressManager.CurrentLevel.currentSectionStartMarker = m_levelStart.gameObject;
-        GjGameProgressManager.CurrentLevel.currentSectionEndMarker = sectionComplete;
+        MarkSection(firstXSpawnPosition, sectionComplete);
 
         //append empty tiles to the end of the level
         sectionLength += emptyTileLength;
 
         return sectionLength;
+    }
+
+    /// <summary>
+    /// Marks where the current section starts and ends, for the distance shown on pause.
+    /// </summary>
+    public void MarkSection(float firstXSpawnPosition, GameObject sectionEnd)
+    {
+        m_levelStart.position = new Vector3(firstXSpawnPosition, m_levelStart.position.y, m_levelStart.position.z);
+        m_levelStart.parent = m_obstaclesLayer.transform;
+        GjGameProgressManager.CurrentLevel.currentSectionStartMarker = m_levelStart.gameObject;
+        GjGameProgressManager.CurrentLevel.currentSectionEndMarker = sectionEnd;
     }
 
 	public void GenerateSectionTiles(GjLevelData section, float sectionLength, float sectionXOffset)

@@ -126,10 +126,13 @@ public class GjLevelLoader
 			}
 			else
 			{
+				// the file's tiles are placed along the obstacles layer from the base offset
+				float sectionStartX = m_levelGenerator.m_obstaclesLayer.transform.position.x + BaseOffset.x;
 				// Perform the scene load
 				m_loadTask = SceneSerializer.Instance.LoadScene( m_loadingLevelSection.obstaclesFile, OnLevelSectionLoaded, resetLevelOffset );
 				// get the offset
 				sectionLength = SceneSerializer.Instance.levelOffset;
+				m_levelGenerator.MarkSection(sectionStartX, SceneSerializer.Instance.sectionEnd);
 			}
 			
 			// switch to the timescale for this level

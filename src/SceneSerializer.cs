@@ -115,6 +115,7 @@ public class SceneSerializer : ScriptableObject {
     private List<GameObject> m_loaderTaskInstances = new List<GameObject>();
 
     public float levelOffset;
+    public GameObject sectionEnd;
 
     void FireOnLoadingDone(bool success, string sceneName) {
         if(OnLoadingDone != null)
@@ -286,6 +287,7 @@ public class SceneSerializer : ScriptableObject {
 
             if(tileData.name.Contains("SectionEnd")) {
                 lastTileData = tileData;
+                sectionEnd = tileGO;
             }
         }
 

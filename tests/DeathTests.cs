@@ -226,6 +226,20 @@ public class DeathTests
     }
 
     [Fact]
+    public void PauseInTheSectionLoadedFromAFileCountsFromThatSectionsStart()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0));
+        StartRun();
+        GjLevel level = GjGameProgressManager.CurrentLevel;
+        Assert.True(TestGame.WaitUntil(() => level.CurrentSectionNumber == level.NumberOfSections, 60f));
+        Assert.False(string.IsNullOrEmpty(level.GetCurrentSection().obstaclesFile));
+        Commands.Wait(2f);
+        TestGame.Run("click OnPauseButtonClick");
+        Assert.InRange(int.Parse(TestGame.LabelText("Label_Distance").Split(" / ")[0]), 1, (int)level.length);
+        TestGame.NoErrors();
+    }
+
+    [Fact]
     public void PauseStopsTimeShowsTheDistanceAndResumesAfterTheCountdown()
     {
         TestGame.LaunchWithSave(TestGame.Veteran(0));
