@@ -32,6 +32,23 @@ public class DeathTests
         Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
     }
 
+    // A veteran's run in god mode, up to the given section.
+    static GjLevel RunToSection(int section, float seconds)
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0));
+        StartRun();
+        GjLevel level = GjGameProgressManager.CurrentLevel;
+        Assert.True(TestGame.WaitUntil(() => level.CurrentSectionNumber == section, seconds));
+        return level;
+    }
+
+    // Pauses and reads the distance run in the section from the pause screen.
+    static int PauseAndReadTheDistanceRun()
+    {
+        TestGame.Run("click OnPauseButtonClick");
+        return int.Parse(TestGame.LabelText("Label_Distance").Split(" / ")[0]);
+    }
+
     static void BackInTheMainMenu()
     {
         Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.main_menu && GjGameManager.Instance == null));
@@ -208,18 +225,14 @@ public class DeathTests
     [Fact]
     public void RestartInALaterSectionRewindsToThatSectionsStart()
     {
-        TestGame.LaunchWithSave(TestGame.Veteran(0));
-        StartRun();
-        GjLevel level = GjGameProgressManager.CurrentLevel;
-        Assert.True(TestGame.WaitUntil(() => level.CurrentSectionNumber == 3, 40f));
+        GjLevel level = RunToSection(3, 40f);
         Commands.Wait(3f);
         TestGame.Run("click OnPauseButtonClick");
         TestGame.Run("click OnRestartClick");
         Assert.True(TestGame.WaitUntil(() => !GjGameManager.Instance.isPaused));
         float x = Players.playerWhite.transform.position.x;
         Assert.Contains(Object.FindObjectsOfType<GjObstacle>(), o => o.transform.position.x > x);
-        TestGame.Run("click OnPauseButtonClick");
-        Assert.InRange(int.Parse(TestGame.LabelText("Label_Distance").Split(" / ")[0]), 0, 100);
+        Assert.InRange(PauseAndReadTheDistanceRun(), 0, 100);
         TestGame.Run("click OnResumeClick");
         Assert.True(TestGame.WaitUntil(() => level.CurrentSectionNumber == 4, 20f));
         TestGame.NoErrors();
@@ -228,14 +241,10 @@ public class DeathTests
     [Fact]
     public void PauseInTheSectionLoadedFromAFileCountsFromThatSectionsStart()
     {
-        TestGame.LaunchWithSave(TestGame.Veteran(0));
-        StartRun();
-        GjLevel level = GjGameProgressManager.CurrentLevel;
-        Assert.True(TestGame.WaitUntil(() => level.CurrentSectionNumber == level.NumberOfSections, 60f));
+        GjLevel level = RunToSection(7, 60f);
         Assert.False(string.IsNullOrEmpty(level.GetCurrentSection().obstaclesFile));
         Commands.Wait(2f);
-        TestGame.Run("click OnPauseButtonClick");
-        Assert.InRange(int.Parse(TestGame.LabelText("Label_Distance").Split(" / ")[0]), 1, (int)level.length);
+        Assert.InRange(PauseAndReadTheDistanceRun(), 1, (int)level.length);
         TestGame.NoErrors();
     }
 
