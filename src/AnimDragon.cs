@@ -1,6 +1,6 @@
 /*
  * Moves the object by a fixed velocity each frame, skipping frames while GjTime.timeScale is below
- * 0.1. Once its x drops below endX, it starts a random wait before putting x back at startX.
+ * 0.1. Once its x drops below endX, it starts one random wait before putting x back at startX.
  */
 using UnityEngine;
 using System.Collections;
@@ -14,6 +14,7 @@ public class AnimDragon : MonoBehaviour {
 	public float waitTimeMax;
 	
 	Transform m_transform;
+	bool m_waitingToReset;
 	
 	void Awake() {
 		m_transform = GetComponent<Transform>();
@@ -25,7 +26,8 @@ public class AnimDragon : MonoBehaviour {
 
 		m_transform.position = m_transform.position + velocity;
 		
-		if(m_transform.position.x < endX) {
+		if(m_transform.position.x < endX && !m_waitingToReset) {
+			m_waitingToReset = true;
 			StartCoroutine(WaitAndResetPosition(Random.Range(waitTimeMin, waitTimeMax)));
 		}
 	}
@@ -36,6 +38,7 @@ public class AnimDragon : MonoBehaviour {
 		var pos = m_transform.position;
 		pos.x = startX;
 		m_transform.position = pos;
+		m_waitingToReset = false;
 	}
 	
 }

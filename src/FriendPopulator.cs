@@ -30,6 +30,14 @@ public class FriendPopulator : MonoBehaviour
 
     void Repopulate(List<GjFacebookManager.FriendScoreInfo> friendScoreList)
     {
+        // Remove the tabs of an earlier population
+        for (int i = transform.childCount - 1; i >= 0; --i)
+        {
+            Transform oldTab = transform.GetChild(i);
+            oldTab.parent = null;
+            Destroy(oldTab.gameObject);
+        }
+
         // First create all our friend structs, including facebook pictures
         for (var i = 0; i < friendScoreList.Count; ++i)
         { 

@@ -50,7 +50,7 @@ public class GjCameraShaker : MonoBehaviour {
 			for(int i=0;i<cameras.Length;i++)
 			{
 				var cam = cameras[i];
-				cam.transform.localPosition = newPos;
+				cam.transform.localPosition = initialPositions[i] + newPos;
 			}
 			
 			shake -= Time.unscaledDeltaTime * decreaseFactor;

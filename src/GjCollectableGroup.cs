@@ -21,6 +21,7 @@ public class GjCollectableGroup : MonoBehaviour
 	public void Configure(bool isReal)
 	{
 		m_isReal = isReal;
+		Start();
 	}
 	
 	public void ResetCollectableGroup() 

@@ -23,7 +23,10 @@ public class GjDarthFader : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if(instance == this)
+        {
+            instance = null;
+        }
     }
 
     public void PlayFadeTween(System.Action onComplete)
@@ -43,12 +46,14 @@ public class GjDarthFader : MonoBehaviour
     {
         if(isTweening)
         {
-            foreach (var item in m_onTweenFinish)
+            // a callback may start the next fade, which takes a fresh list
+            List<System.Action> finished = new List<System.Action>(m_onTweenFinish);
+            m_onTweenFinish.Clear();
+            isTweening = false;
+            foreach (var item in finished)
             {
                 item();
             }
-            m_onTweenFinish.Clear();
-            isTweening = false;
         }
     }
 }

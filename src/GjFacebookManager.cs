@@ -104,7 +104,10 @@ public static class GjFacebookManager
     static void OnFriendsScoreResult(IGraphResult result)
     {
         if (result == null)
+        {
+            isFetchingLeaderboard = false;
             return;
+        }
 
         if (result.Cancelled)
         {
@@ -165,6 +168,10 @@ public static class GjFacebookManager
                     HttpMethod.GET,
                     OnFriendsPicsResult, dictParams);
             }
+            else
+            {
+                isFetchingLeaderboard = false;
+            }
         }
     }
 
@@ -172,7 +179,10 @@ public static class GjFacebookManager
     static void OnFriendsPicsResult(IGraphResult result)
     {
         if (result == null)
+        {
+            isFetchingLeaderboard = false;
             return;
+        }
 
         if (result.Cancelled)
         {
@@ -194,7 +204,10 @@ public static class GjFacebookManager
                 foreach (FriendScoreInfo info in friendScoreInfo)
                 {
                     var id = info.id;
-                    var userParsed = dict[id] as Dictionary<string, object>;
+                    object picture;
+                    if (!dict.TryGetValue(id, out picture))
+                        continue;
+                    var userParsed = picture as Dictionary<string, object>;
                     var userData = userParsed["data"] as Dictionary<string, object>;
 
                     GjDebug.Log("PARSED friend pic URL for id: " + info.id);

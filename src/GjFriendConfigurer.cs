@@ -29,11 +29,11 @@ public class GjFriendConfigurer : MonoBehaviour {
 		}
 		if(m_rankUpSprite != null)
 		{
-			m_rankUpSprite.gameObject.SetActive( rank > previousRank );
+			m_rankUpSprite.gameObject.SetActive( previousRank > rank );
 		}
 		if(m_rankDownSprite != null)
 		{
-			m_rankDownSprite.gameObject.SetActive( previousRank > rank );
+			m_rankDownSprite.gameObject.SetActive( rank > previousRank );
 		}
 	}
 

@@ -94,6 +94,7 @@ public class GjGameManager : MonoBehaviour, IStateHandler
       if (m_instance != null && m_instance != this)
       {
           DestroyImmediate(this);
+          return;
       }
 
       m_instance = this;
@@ -193,7 +194,10 @@ public class GjGameManager : MonoBehaviour, IStateHandler
           gestureInput = null;
       }
 
-      m_instance = null;
+      if (m_instance == this)
+      {
+          m_instance = null;
+      }
   }
 
   void Update()

@@ -107,7 +107,7 @@ public class GjLevelLoader
 				// LOAD SCOPES
 				{
 					// Start decoration processing, only if there was no bespoke file.
-					if (m_loadingLevelSection.tilesFile == string.Empty)
+					if (string.IsNullOrEmpty(m_loadingLevelSection.tilesFile))
 					{
 						m_levelGenerator.GenerateSectionTiles( GjGameProgressManager.CurrentLevel.GetCurrentSection(), sectionLength, GjGameProgressManager.CurrentLevel.GetCurrentSection().sectionSpawnOffset);
 					}

@@ -66,6 +66,7 @@ public class GjObstacle : GjDualSpawnable
     public void ResetObstacle()
     {
         m_obstacleInRange = false;
+        m_poofed = false;
         GjSubObstacle realSubObs = m_realChild.GetComponent<GjSubObstacle>();
         if (realSubObs != null) realSubObs.ResetSubObs();
 

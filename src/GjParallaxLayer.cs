@@ -99,10 +99,11 @@ public class GjParallaxLayer : MonoBehaviour, IComparable<GjParallaxLayer>
 				return;
 			}
 			
+			// Records one offset per renderer, in GetComponentsInChildren order, replacing the
+			// earlier record.
+			m_initialPositions.Clear();
 			foreach( Renderer rend in Renderers )
 			{
-				// Appends one offset per renderer, in GetComponentsInChildren order, on every
-				// call.
 				m_initialPositions.Add( rend.materials[0].GetTextureOffset("_MainTex").ToVector3() );
 			}
 		}
@@ -123,13 +124,12 @@ public class GjParallaxLayer : MonoBehaviour, IComparable<GjParallaxLayer>
 
 		if( m_animateUVs )
 		{						
-			// The recorded count only limits how many renderers are touched; each one's offset is
-			// set to zero.
+			// Each renderer's offset goes back to the one recorded for it.
 			for( int i = 0; i < m_initialPositions.Count; i++ )
 			{
 				if( i < rends.Length )
 				{
-					rends[i].materials[0].SetTextureOffset( "_MainTex", Vector2.zero );
+					rends[i].materials[0].SetTextureOffset( "_MainTex", m_initialPositions[i] );
 				}
 			}
 		}

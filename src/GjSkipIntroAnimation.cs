@@ -9,8 +9,22 @@ public class GjSkipIntroAnimation : MonoBehaviour
 		GestureEventsBroadcaster.Instance.OnTapGesture += OnSkipAnimation;
 	}
 
+	void OnDestroy()
+	{
+		if(GestureEventsBroadcaster.Instance != null)
+		{
+			GestureEventsBroadcaster.Instance.OnTapGesture -= OnSkipAnimation;
+		}
+	}
+
 	public void OnSkipAnimation(object sender, TapGestureEventArgs args)
 	{
+		// a second tap while the skip is under way changes nothing
+		if(mSkipped)
+		{
+			return;
+		}
+
 		Animation anim = GetComponent<Animation>();
 
 		if(anim != null)

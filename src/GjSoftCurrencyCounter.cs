@@ -13,6 +13,7 @@ public class GjSoftCurrencyCounter : MonoBehaviour
         mLabel = GetComponent<UILabel>();
         mTweenScale = GetComponent<TweenScale>();
         mCurrentValue = GjGameProgressManager.saveGame.coins;
+        mTargetValue = mCurrentValue;
         mLabel.text = mCurrentValue.ToString();
     }
 

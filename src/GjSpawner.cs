@@ -63,7 +63,7 @@ public class GjSpawner : MonoBehaviour
 	public static void SetLayerRecursive(GameObject obj, int layer)
 	{
 		obj.layer =  layer;
-        Transform[] children = obj.GetComponentsInChildren<Transform>();
+        Transform[] children = obj.GetComponentsInChildren<Transform>(true);
         for (int i = 0; i < children.Length; ++i)
         {
             if (children[i] != null)

@@ -33,6 +33,7 @@ public class GjSubCollectable : MonoBehaviour
     public void Configure(bool isReal)
     {
         m_isRealSide = isReal;
+        Start();
     }
 
     void Start()
@@ -61,10 +62,9 @@ public class GjSubCollectable : MonoBehaviour
             float sqrDist = Vector3.SqrMagnitude(dir);
             bool moving = sqrDist < GjGameManager.Instance.powerUps.sqrMagnetRange;
 
-            m_speed += GjGameManager.Instance.powerUps.magnetAcceleration * Time.deltaTime;
-
             if (moving)
             {
+                m_speed += GjGameManager.Instance.powerUps.magnetAcceleration * Time.deltaTime;
                 m_transform.position += dir.normalized * m_speed; 
             }
         }

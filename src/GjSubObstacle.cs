@@ -23,6 +23,9 @@ public class GjSubObstacle : MonoBehaviour
 	
 	private PoofSpawner m_poofSpawner;
 
+	private bool m_pulsing;
+	private Color m_colourBeforePulse;
+
     /// <summary>
     /// This just checks if the obstacle hasn't been destroyed
     /// </summary>
@@ -40,6 +43,12 @@ public class GjSubObstacle : MonoBehaviour
         m_wasHit = false;
         GetComponent<Renderer>().enabled = true;
         transform.position = m_initialPos;
+        if (m_pulsing)
+        {
+            StopCoroutine("DoPulse");
+            GetComponent<SpriteRenderer>().color = m_colourBeforePulse;
+            m_pulsing = false;
+        }
     }
 
     void OnDestroy()
@@ -155,6 +164,8 @@ public class GjSubObstacle : MonoBehaviour
         if (sprite != null)
         {
             Color initialColor = sprite.color;
+            m_colourBeforePulse = initialColor;
+            m_pulsing = true;
             float pulseTime = 0f;
             float perc = 0f;
             bool up = true;

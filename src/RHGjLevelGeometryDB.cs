@@ -166,6 +166,7 @@ public class ObstacleDBRecord
 		m_frequencyHard = blueprint.m_frequencyHard;
 		m_width = blueprint.m_width;
 		m_height = blueprint.m_height;
+		m_randomUpDown = blueprint.m_randomUpDown;
 	}
 
 	public float GetFrequency(GjDifficulty difficulty)

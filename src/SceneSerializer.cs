@@ -313,12 +313,14 @@ public class SceneSerializer : ScriptableObject {
                 prefabCache.Add(tileData.prefabPath, temp as GameObject);
             }
 
-            originalTilePrefab = prefabCache[tileData.prefabPath];
+            prefabCache.TryGetValue(tileData.prefabPath, out originalTilePrefab);
             tileClone = new GameObject("SP_" + tileData.name);
         }
 
         tileClone.transform.parent = tileParent;
         tileClone.transform.localPosition = tileData.position;
+        tileClone.transform.localScale = tileData.scale;
+        tileClone.transform.localEulerAngles = tileData.eulerAngles;
 
         if(tileData.spawnTileData != null) {
             switch(tileData.spawnTileData.m_spawnableType) {

@@ -67,6 +67,10 @@ public class TextManager : MonoBehaviour
         {
             text.m_isWithinRange = false;
             text.m_haveCreatedText = false;
+            if (text.m_textObj != null)
+            {
+                Destroy(text.m_textObj);
+            }
             text.m_textObj = null;
         }
     }
