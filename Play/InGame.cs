@@ -125,7 +125,8 @@ public static partial class Scenes
 
             GameObject managers = Obj("Managers");
             roots.Add(managers);
-            Obj("ObstacleManager", managers).AddComponent<GjObstacleManager>();
+            // above the obstacles, which it finds among its children
+            parallax.AddComponent<GjObstacleManager>();
             Obj("CollectablesManager", managers).AddComponent<GjCollectablesManager>();
             TextManager texts = Obj("TextManager", managers).AddComponent<TextManager>();
             for (int i = 0; i < texts.m_textSpec.Length; i++)

@@ -294,4 +294,29 @@ public class DeathTests
         TestGame.Run("click OnContinueClick");
         BackInTheMainMenu();
     }
+    [Fact]
+    public void RetryResetsTheObstaclesThatPoofedOrKilledSoTheyPoofAgainAndStopPulsing()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0));
+        StartRun();
+        PowerUps powerUps = GjGameManager.Instance.powerUps;
+        powerUps.Set(PowerUpFlags.speed_bomb);
+        Assert.True(TestGame.WaitUntil(() => Object.FindObjectsOfType<GjSubObstacle>().Any(o => !o.GetComponent<Renderer>().enabled)));
+        GjSubObstacle poofed = Object.FindObjectsOfType<GjSubObstacle>().First(o => !o.GetComponent<Renderer>().enabled);
+        powerUps.Unset(PowerUpFlags.speed_bomb);
+        GjGameManager.GodMode = false;
+        Assert.True(TestGame.WaitUntil(() => Players.IsPlayerDead()));
+        Commands.Wait(0.3f);
+        SpriteRenderer failed = Object.FindObjectsOfType<GjSubObstacle>().Select(o => o.GetComponent<SpriteRenderer>()).First(r => r.color.g < 1f);
+        DieToTheSaveMe();
+        TestGame.Run("click OnQuitClick");
+        TestGame.Run("click OnRetryClick");
+        Resume();
+        Commands.Wait(0.5f);
+        Assert.Equal(Color.white, failed.color);
+        Assert.True(poofed.GetComponent<Renderer>().enabled);
+        powerUps.Set(PowerUpFlags.speed_bomb);
+        Assert.True(TestGame.WaitUntil(() => !poofed.GetComponent<Renderer>().enabled, 3f));
+        Assert.True(poofed.transform.position.x - Players.playerWhite.transform.position.x > 200f);
+    }
 }

@@ -58,8 +58,13 @@ public class FacebookTests
         Commands.Wait(0.2f);
         Assert.Equal(GjGuiStateType.leaderboard_popup, TestGame.Menu);
         Assert.Equal(new[] { "email", "user_friends" }, AccessToken.CurrentAccessToken.Permissions);
-        GameObject[] tabs = TestGame.OpenMenu.GetComponentsInChildren<GjFriendConfigurer>().Select(c => c.gameObject).ToArray();
-        Assert.Equal(new[] { "Chloe Park", "60", "1", "Ben Ortiz", "35", "2", "Alice Reed", "12", "3" }, tabs.SelectMany(Tab));
+        string[] shown = { "Chloe Park", "60", "1", "Ben Ortiz", "35", "2", "Alice Reed", "12", "3" };
+        Assert.Equal(shown, TestGame.OpenMenu.GetComponentsInChildren<GjFriendConfigurer>().SelectMany(c => Tab(c.gameObject)));
+        // enabled again, the grid shows each friend once
+        Child("Grid").SetActive(false);
+        Child("Grid").SetActive(true);
+        Commands.Wait(0.2f);
+        Assert.Equal(shown, TestGame.OpenMenu.GetComponentsInChildren<GjFriendConfigurer>().SelectMany(c => Tab(c.gameObject)));
         TestGame.NoErrors();
     }
 

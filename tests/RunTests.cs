@@ -202,4 +202,105 @@ public class RunTests
         Assert.Equal(360f * 0.8f, GjGameManager.Instance.mainCamera.orthographicSize, 1);
         TestGame.NoErrors();
     }
+    [Fact]
+    public void TilesFromAFileKeepTheirScaleAndRotationAndATileWithoutAPrefabLoads()
+    {
+        Start();
+        Engine.RegisterResource("Levels/Test_tiles", new TextAsset("<SceneData><data>"
+            + "<TileData><name>Turned</name><prefabPath>Tiles/Tile_Wall</prefabPath><layer>Foreground</layer>"
+            + "<scale><x>2</x><y>2</y><z>1</z></scale><eulerAngles><x>0</x><y>0</y><z>90</z></eulerAngles></TileData>"
+            + "<TileData><name>Group</name><prefabPath></prefabPath><layer>Foreground</layer></TileData></data></SceneData>"));
+        AsyncLoaderTask task = SceneSerializer.Instance.LoadScene("Levels/Test_tiles.xml", null, false);
+        WaitFor(() => task.Done);
+        Assert.True(task.Success);
+        Transform turned = Parallax.ForegroundRoot.Find("SP_Turned");
+        Assert.Equal(new Vector3(2f, 2f, 1f), turned.localScale);
+        Assert.Equal(90f, turned.localEulerAngles.z, 3);
+        Assert.NotNull(Parallax.ForegroundRoot.Find("SP_Group"));
+        TestGame.NoErrors();
+    }
+
+    [Fact]
+    public void TwoTapsInTheIntroSkipItOnce()
+    {
+        TestGame.LaunchWithSave(TestGame.Veteran(0));
+        GjGameManager.GodMode = true;
+        TestGame.Run("click OnTapToRunClick");
+        WaitFor(() => Obj.FindObjectOfType<GjSkipIntroAnimation>() != null);
+        TestGame.Run("tap");
+        Commands.Wait(0.5f);
+        TestGame.Run("tap");
+        WaitFor(() => TestGame.State == GjGameManager.GjGameState.eStateRun);
+        Assert.False(TestGame.WaitUntil(() => TestGame.State != GjGameManager.GjGameState.eStateRun, 2f));
+        TestGame.NoErrors();
+    }
+
+    [Fact]
+    public void ASecondFaderOrGameManagerLeavesTheFirstInChargeAndAFadeMayStartTheNext()
+    {
+        Start();
+        Commands.Wait(1f);
+        GjDarthFader fader = GjDarthFader.instance;
+        GjGameManager manager = GjGameManager.Instance;
+        Obj.Instantiate(fader.gameObject);
+        new GameObject("GameManager").AddComponent<GjGameManager>();
+        Commands.Wait(0.5f);
+        Assert.Same(fader, GjDarthFader.instance);
+        Assert.Same(manager, GjGameManager.Instance);
+
+        bool second = false;
+        fader.PlayFadeTween(() => fader.PlayFadeTween(() => second = true));
+        WaitFor(() => second);
+        TestGame.NoErrors();
+    }
+    [Fact]
+    public void ADragonPastItsEndWaitsOnceBeforeItFliesFromItsStartAgain()
+    {
+        TestGame.Launch();
+        AnimDragon dragon = new GameObject("Dragon").AddComponent<AnimDragon>();
+        dragon.velocity = new Vector3(-10f, 0f, 0f);
+        dragon.startX = 100f;
+        dragon.waitTimeMin = 0.5f;
+        dragon.waitTimeMax = 1f;
+        dragon.transform.position = new Vector3(100f, 0f, 0f);
+        var resetFrom = new System.Collections.Generic.List<float>();
+        for (int i = 0; i < 300; i++)
+        {
+            float x = dragon.transform.position.x;
+            Engine.Step();
+            if (dragon.transform.position.x > x)
+            {
+                resetFrom.Add(x);
+            }
+        }
+        Assert.NotEmpty(resetFrom);
+        Assert.All(resetFrom, x => Assert.True(x < -250f));
+    }
+
+    [Fact]
+    public void AShakeMovesEachCameraAboutItsOwnPlaceAndPutsItBack()
+    {
+        TestGame.Launch();
+        GameObject rig;
+        Camera camera;
+        using (Engine.Assets())
+        {
+            rig = new GameObject("Rig");
+            camera = new GameObject("Camera").AddComponent<Camera>();
+            camera.transform.parent = rig.transform;
+            camera.transform.localPosition = new Vector3(0f, 300f, -10f);
+            rig.AddComponent<GjCameraShaker>().cameras = new[] { camera };
+        }
+        Engine.Load(rig);
+        Engine.Step();
+        GjCameraShaker shaker = rig.GetComponent<GjCameraShaker>();
+        shaker.Shake();
+        for (int i = 0; i < 30; i++)
+        {
+            Engine.Step();
+            Assert.InRange(Vector3.SqrMagnitude(camera.transform.localPosition - new Vector3(0f, 300f, -10f)), 0f, shaker.shakeAmount * shaker.shakeAmount);
+        }
+        Commands.Wait(shaker.shakeTime);
+        Assert.Equal(new Vector3(0f, 300f, -10f), camera.transform.localPosition);
+    }
 }
