@@ -20,6 +20,11 @@ public class AnimDragon : MonoBehaviour {
 		m_transform = GetComponent<Transform>();
 	}
 	
+	void OnDisable() {
+		// a disabled object's coroutines stop, so the next pass past endX starts a new wait
+		m_waitingToReset = false;
+	}
+	
 	void Update() {
         if(GjTime.timeScale < 0.1f)
             return;

@@ -2,8 +2,8 @@
  * Shows hint texts when the player comes near given objects. Each frame, every TextSpec compares
  * the horizontal distance between its connected object and the white player with its warning
  * range. Entering the range instantiates the text prefab under this object once, and leaving the
- * range destroys that instance. ResetTexts clears the per-spec state so texts can be created
- * again; Instance points to the most recently awoken manager.
+ * range destroys that instance. ResetTexts destroys the shown texts and clears the per-spec state
+ * so texts can be created again; Instance points to the most recently awoken manager.
  */
 using UnityEngine;
 

@@ -202,6 +202,7 @@ public class RunTests
         Assert.Equal(360f * 0.8f, GjGameManager.Instance.mainCamera.orthographicSize, 1);
         TestGame.NoErrors();
     }
+
     [Fact]
     public void TilesFromAFileKeepTheirScaleAndRotationAndATileWithoutAPrefabLoads()
     {
@@ -223,9 +224,7 @@ public class RunTests
     [Fact]
     public void TwoTapsInTheIntroSkipItOnce()
     {
-        TestGame.LaunchWithSave(TestGame.Veteran(0));
-        GjGameManager.GodMode = true;
-        TestGame.Run("click OnTapToRunClick");
+        Start();
         WaitFor(() => Obj.FindObjectOfType<GjSkipIntroAnimation>() != null);
         TestGame.Run("tap");
         Commands.Wait(0.5f);
@@ -253,6 +252,7 @@ public class RunTests
         WaitFor(() => second);
         TestGame.NoErrors();
     }
+
     [Fact]
     public void ADragonPastItsEndWaitsOnceBeforeItFliesFromItsStartAgain()
     {
