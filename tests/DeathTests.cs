@@ -32,6 +32,14 @@ public class DeathTests
         Assert.True(TestGame.WaitUntil(() => TestGame.Menu == GjGuiStateType.save_me_popup));
     }
 
+    // Dies and quits the save-me popup to the death results.
+    static void DieAndQuitToTheResults()
+    {
+        DieToTheSaveMe();
+        TestGame.Run("click OnQuitClick");
+        Assert.Equal(GjGuiStateType.deathResults_menu, TestGame.Menu);
+    }
+
     // A veteran's run in god mode, up to the given section.
     static GjLevel RunToSection(int section, float seconds)
     {
@@ -146,9 +154,7 @@ public class DeathTests
     {
         TestGame.LaunchWithSave(TestGame.Veteran(100));
         StartRun();
-        DieToTheSaveMe();
-        TestGame.Run("click OnQuitClick");
-        Assert.Equal(GjGuiStateType.deathResults_menu, TestGame.Menu);
+        DieAndQuitToTheResults();
         Assert.Equal(GjGameManager.GjGameState.eStateGameOver, TestGame.State);
 
         TestGame.LaunchWithSave(TestGame.Veteran(100));
@@ -196,9 +202,7 @@ public class DeathTests
     {
         TestGame.LaunchWithSave(TestGame.Veteran(0));
         StartRun();
-        DieToTheSaveMe();
-        TestGame.Run("click OnQuitClick");
-        Assert.Equal(GjGuiStateType.deathResults_menu, TestGame.Menu);
+        DieAndQuitToTheResults();
         TestGame.Run("click OnRetryClick");
         Resume();
         Assert.Equal(GjGuiStateType.ingame, TestGame.Menu);
@@ -294,6 +298,7 @@ public class DeathTests
         TestGame.Run("click OnContinueClick");
         BackInTheMainMenu();
     }
+
     [Fact]
     public void RetryResetsTheObstaclesThatPoofedOrKilledSoTheyPoofAgainAndStopPulsing()
     {
@@ -308,8 +313,7 @@ public class DeathTests
         Assert.True(TestGame.WaitUntil(() => Players.IsPlayerDead()));
         Commands.Wait(0.3f);
         SpriteRenderer failed = Object.FindObjectsOfType<GjSubObstacle>().Select(o => o.GetComponent<SpriteRenderer>()).First(r => r.color.g < 1f);
-        DieToTheSaveMe();
-        TestGame.Run("click OnQuitClick");
+        DieAndQuitToTheResults();
         TestGame.Run("click OnRetryClick");
         Resume();
         Commands.Wait(0.5f);
