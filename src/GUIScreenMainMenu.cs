@@ -44,7 +44,7 @@ public class GUIScreenMainMenu : GUIScreenBase
 
             Debug.Log("Num session NOT BOUGHT head start = " + GjAnalytics.numSessionsNotBoughtHeadStart);
 
-            if (GjAnalytics.numSessionsNotBoughtHeadStart >= 6)
+            if (GjAnalytics.numSessionsNotBoughtHeadStart >= GjAnalytics.SessionsWithoutHeadStartForReminder)
             {
                 UIManager.Instance.SetState(GjGuiStateType.reminder_popup);
                 GjAnalytics.numSessionsNotBoughtHeadStart = 0;

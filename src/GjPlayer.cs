@@ -64,7 +64,7 @@ public class GjPlayer : MonoBehaviour
     {
         get
         {
-            return (tutorialsSeen[1] || tutorialsCompleted[1]) && GjParallax.Instance.ShouldScroll;
+            return (tutorialsSeen[(int)TutorialType.duck] || tutorialsCompleted[(int)TutorialType.duck]) && GjParallax.Instance.ShouldScroll;
         }
     }
 
@@ -72,7 +72,7 @@ public class GjPlayer : MonoBehaviour
     {
         get
         {
-            return (tutorialsSeen[0] || tutorialsCompleted[0]) && GjParallax.Instance.ShouldScroll;
+            return (tutorialsSeen[(int)TutorialType.jump] || tutorialsCompleted[(int)TutorialType.jump]) && GjParallax.Instance.ShouldScroll;
         }
     }
 
@@ -111,7 +111,7 @@ public class GjPlayer : MonoBehaviour
         m_levelCoins = 0;
         m_sectionCoins = 0;
         m_aberrationBonus = 0;
-        int tutorialCount = 3;
+        int tutorialCount = (int)TutorialType.maxTypes;
         tutorialsSeen = new bool[tutorialCount];
         tutorialsCompleted = new bool[tutorialCount];
         tutorialShowing = new bool[tutorialCount];
@@ -226,9 +226,9 @@ public class GjPlayer : MonoBehaviour
 
     private static bool mCanProgressToNextSection = true;
 
-    public static bool[] tutorialsSeen = new bool[3];
-    public static bool[] tutorialsCompleted = new bool[3];
-    public static bool[] tutorialShowing = new bool[3];
+    public static bool[] tutorialsSeen = new bool[(int)TutorialType.maxTypes];
+    public static bool[] tutorialsCompleted = new bool[(int)TutorialType.maxTypes];
+    public static bool[] tutorialShowing = new bool[(int)TutorialType.maxTypes];
 
 
     public bool Dead

@@ -344,7 +344,7 @@ public class GjPlayerController : MonoBehaviour
         {
             return ;
         }
-        if (GjPlayer.tutorialShowing [0])
+        if (GjPlayer.tutorialShowing [(int)TutorialType.jump])
         {
             return ;
         }
@@ -367,7 +367,7 @@ public class GjPlayerController : MonoBehaviour
         {
             return;
         }
-        if (GjPlayer.tutorialShowing [1])
+        if (GjPlayer.tutorialShowing [(int)TutorialType.duck])
         {
             return ;
         }

@@ -37,7 +37,7 @@ public class UIManager : MonoBehaviour, IStateHandler
     };
 
     //Prefabs for active menus and their buttons
-    public GameObject[] m_menuPrefabs = new GameObject[13];
+    public GameObject[] m_menuPrefabs = new GameObject[(int)GjGuiStateType.maxStates];
 
     //Currently opened guiStateTypes and associated Gameobjects.
     private Dictionary<GjGuiStateType, GameObject> m_statesMenuDB = new Dictionary<GjGuiStateType, GameObject>();
@@ -172,8 +172,8 @@ public class UIManager : MonoBehaviour, IStateHandler
 
 
                 m_stateMachine = new GjStateMachine();
-                // Starts at state 0, which is the first entry of m_guiStates.
-                m_stateMachine.SetInitialState(0);
+                // Starts at the main menu, which is the first entry of m_guiStates.
+                m_stateMachine.SetInitialState((int)GjGuiStateType.main_menu);
                 m_stateMachine.SetStateHandler(this);
 
     }
