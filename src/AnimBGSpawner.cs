@@ -9,7 +9,7 @@ public class AnimBGSpawner : MonoBehaviour {
     [SerializeField] GameObject m_objToSpawn;
 
     void Awake() {
-        var obj = GameObject.Instantiate(m_objToSpawn) as GameObject;
+        var obj = GameObject.Instantiate(m_objToSpawn);
         obj.transform.parent = transform;
         obj.transform.localPosition = Vector3.zero;
         obj.transform.localScale = Vector3.one;

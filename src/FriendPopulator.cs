@@ -44,7 +44,7 @@ public class FriendPopulator : MonoBehaviour
             GjFacebookManager.FriendScoreInfo info = friendScoreList[i];
             
             // Instantiate the prefab
-            GameObject tempGO = Instantiate(m_friendTabPrefab) as GameObject;
+            GameObject tempGO = Instantiate(m_friendTabPrefab);
             tempGO.transform.parent = transform;
             tempGO.transform.localScale = Vector3.one;
             

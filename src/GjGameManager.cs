@@ -108,7 +108,7 @@ public class GjGameManager : MonoBehaviour, IStateHandler
       }
 
       var gestureInputRes = Resources.Load("GestureInput") as GameObject;
-      gestureInput = Instantiate(gestureInputRes) as GameObject;
+      gestureInput = Instantiate(gestureInputRes);
       gestureInput.GetComponent<FingerGestures>().makePersistent = false;
 
       MarkerHitDetector.OnSectionComplete += this.OnLevelSectionComplete;
@@ -226,7 +226,7 @@ public class GjGameManager : MonoBehaviour, IStateHandler
               "Background Prefabs/" + introPrefabName);
 
           var bgRoot = GameObject.Find("ScrollLayer: Foreground");
-          m_introPrefab = Instantiate(backgroundPrefab) as GameObject;
+          m_introPrefab = Instantiate(backgroundPrefab);
           m_introPrefab.transform.parent = bgRoot.transform;
 
           m_introPrefab.GetComponent<Animation>().Play();

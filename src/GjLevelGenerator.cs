@@ -83,7 +83,7 @@ public class GjLevelGenerator : MonoBehaviour
         sectionLength += emptyTileLength; 
 
         // spawn section complete
-        GameObject sectionComplete = (GameObject)Instantiate(m_sectionCompletePrefab);
+        GameObject sectionComplete = Instantiate(m_sectionCompletePrefab);
         Vector3 pos = sectionComplete.transform.position;
         pos.x = firstXSpawnPosition + sectionLength;
         sectionComplete.transform.position = pos;

@@ -26,7 +26,7 @@ public class GjPool
 
     private void CreateInstance ()
     {
-        GameObject go = GameObject.Instantiate (prefab) as GameObject;
+        GameObject go = GameObject.Instantiate (prefab);
         GjPoolableObject poolObject = go.GetComponent<GjPoolableObject>();
         poolObject.OnCreateObject (id);
         m_poolList.Add (go);

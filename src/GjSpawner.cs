@@ -168,7 +168,7 @@ public class GjSpawner : MonoBehaviour
     /// <returns>The object.</returns>
     protected virtual GameObject SpawnObj()
 	{
-		GameObject obj = (GameObject) Instantiate(m_prefabToSpawn);
+		GameObject obj = Instantiate(m_prefabToSpawn);
 		obj.transform.parent = transform;
         SetLayerRecursive(obj, gameObject.layer);
 		obj.transform.localPosition = Vector3.zero;

@@ -104,7 +104,7 @@ public class TextManager : MonoBehaviour
             {
                 if (!text.m_haveCreatedText)
                 {
-                    text.m_textObj = Instantiate(text.m_textPrefab) as GameObject;
+                    text.m_textObj = Instantiate(text.m_textPrefab);
                     text.m_textObj.transform.parent = this.transform;
                     text.m_haveCreatedText = true;
                 }
