@@ -12,13 +12,13 @@ public class GUIScreenPause : GUIScreenBase
         Vector3 start        = level.currentSectionStartMarker.transform.position;
         Vector3 end          = level.currentSectionEndMarker.transform.position;
 
-        float distanceLeft   = Mathf.Abs(pos.x - start.x);
+        float distanceRun    = Mathf.Abs(pos.x - start.x);
         float totalDist      = level.length;
 
         if (pos.x < start.x)
-            distanceLeft = 0;
+            distanceRun = 0;
 
-        m_distanceLabel.text = "" + (int)distanceLeft + " / " + (int)totalDist;
+        m_distanceLabel.text = "" + (int)distanceRun + " / " + (int)totalDist;
     }
     void OnResumeClick()
     {

@@ -59,7 +59,7 @@ public static class GjFacebookManager
         // Have publish permissions, can post straight away
         GjDebug.Log("Have publish permissions...posting");
         var scoreParams = new Dictionary<string, string>();
-        scoreParams.Add("score", score.ToString());
+        scoreParams.Add("score", score);
         FB.API("/me/scores", HttpMethod.POST, OnGraphResult, scoreParams);
     }
 
@@ -132,12 +132,12 @@ public static class GjFacebookManager
                 var dataArray = dict["data"] as List<object>;
                 for (int i = 0; i < dataArray.Count; ++i)
                 {
-                    var brief = dataArray[i] as Dictionary<string, object>;
-                    var userParsed = brief["user"] as Dictionary<string, object>;
+                    var scoreEntry = dataArray[i] as Dictionary<string, object>;
+                    var userParsed = scoreEntry["user"] as Dictionary<string, object>;
 
                     var friendName = (string)userParsed["name"];
                     var friendId = (string)userParsed["id"];
-                    var friendScore = Convert.ToInt32(brief["score"]);
+                    var friendScore = Convert.ToInt32(scoreEntry["score"]);
 
 
                     if (friendId == AccessToken.CurrentAccessToken.UserId)

@@ -58,7 +58,7 @@ public static class GjGameProgressManager
                 ptr = newLevel;
             }
 
-            ptr.IsLastLevel = ((i == numLevels));
+            ptr.IsLastLevel = (i == numLevels);
 
             if (ptr.IsLastLevel)
             {
@@ -287,17 +287,17 @@ public static class GjGameProgressManager
             }
         }
 
-        int field_level = 1;
-        int field_section = 1;
+        int startLevel = 1;
+        int startSection = 1;
 
         if (GjGameManager.Instance != null && GjGameManager.Instance.loadFromSavePoint)
         {
-            field_level = saveGame.currentLevel;
-            field_section = saveGame.currentSection;
+            startLevel = saveGame.currentLevel;
+            startSection = saveGame.currentSection;
         }
 
-        CurrentLevel = GetLevel(field_level);
-        CurrentLevel.SetCurrentSection(field_section);
+        CurrentLevel = GetLevel(startLevel);
+        CurrentLevel.SetCurrentSection(startSection);
         
 		GjPlayer.highScore  = saveGame.highScore;
 		GjPlayer.levelCoins = saveGame.coins;

@@ -277,9 +277,9 @@ public class GjLevelGeneratorGeometryStage
 
             if (spawner != null)
             {
-                Vector3 scale = spawner.transform.position;
-                scale.x = spawnXPosition + currentWidth / 2f;
-                spawner.transform.position = scale;
+                Vector3 position = spawner.transform.position;
+                position.x = spawnXPosition + currentWidth / 2f;
+                spawner.transform.position = position;
                 obstacleSpawners.Add(spawner);
             }
             spawnXPosition += currentWidth;
@@ -335,9 +335,9 @@ public class GjLevelGeneratorGeometryStage
             {
                 remainingWidth -= tile.m_width;
                 GjSpawner spawner = SpawnBackgroundTile(tile);
-                Vector3 scale = spawner.transform.localPosition;
-                scale.x = currentPosition + tile.m_width / 2f;
-                spawner.transform.localPosition = scale;
+                Vector3 position = spawner.transform.localPosition;
+                position.x = currentPosition + tile.m_width / 2f;
+                spawner.transform.localPosition = position;
                 bkTiles.Add(spawner);
                 currentPosition += tile.m_width;
                 realResult += tile.m_width;
@@ -363,9 +363,9 @@ public class GjLevelGeneratorGeometryStage
             float minSpace = Mathf.Min(0.1f, remainingWidth);
             float maxSpace = remainingWidth * UnityEngine.Random.Range(0.1f, 0.3f);
             float space = UnityEngine.Random.Range(minSpace, maxSpace);
-            Vector3 scale = bkTiles[i].transform.localPosition;
-            scale.x += space;
-            bkTiles[i].transform.localPosition = scale;
+            Vector3 position = bkTiles[i].transform.localPosition;
+            position.x += space;
+            bkTiles[i].transform.localPosition = position;
         }
 
         return bkTiles;

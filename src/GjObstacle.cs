@@ -223,10 +223,10 @@ public class GjObstacle : GjDualSpawnable
 
         // disable the damage (used for trails in section editor)
         int trueObstacleDamage = _dualSpawnable.m_isFake ? 0 : 100;
-        GjSubObstacle obstacle1 = realObstacle.GetComponentInChildren<GjSubObstacle>();
-        if (obstacle1 != null) obstacle1.m_damage = trueObstacleDamage;
-        GjSubObstacle obstacle2 = fantasyObstacle.GetComponentInChildren<GjSubObstacle>();
-        if (obstacle2 != null) obstacle2.m_damage = trueObstacleDamage;
+        GjSubObstacle realSubObs = realObstacle.GetComponentInChildren<GjSubObstacle>();
+        if (realSubObs != null) realSubObs.m_damage = trueObstacleDamage;
+        GjSubObstacle fantasySubObs = fantasyObstacle.GetComponentInChildren<GjSubObstacle>();
+        if (fantasySubObs != null) fantasySubObs.m_damage = trueObstacleDamage;
 
         // reset the rotation - this will reset the sprites to their pre randomised state
         if (_dualSpawnable.m_isInverted)

@@ -37,14 +37,14 @@ public class PoofSpawner : MonoBehaviour
                     // Subtracting half the screen size turns the screen point into pixels from the
                     // centre, with z zeroed; e.g. on 1920x1080 a point at (1200, 700) becomes
                     // local (240, 160) under the UI root.
-                    Vector3 viewportPtn = Camera.main.WorldToScreenPoint(this.transform.position);
+                    Vector3 screenPoint = Camera.main.WorldToScreenPoint(this.transform.position);
                     float width = Screen.width;
                     float height = Screen.height;
 
 
                     obj2.transform.parent = UIManager.Instance.transform;
                     obj2.transform.localScale = Vector3.one;                    
-                    obj2.transform.localPosition = viewportPtn - new Vector3(width/2.0f, height / 2.0f, viewportPtn.z);                    
+                    obj2.transform.localPosition = screenPoint - new Vector3(width/2.0f, height / 2.0f, screenPoint.z);                    
                 }
                 
 
